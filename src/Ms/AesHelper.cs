@@ -190,7 +190,7 @@ public class AesHelper : AsymmetricAlgorithm
             ICryptoTransform decryptor = aesAlg.CreateDecryptor();
 
             // Create the streams used for decryption.
-            using (var msDecrypt = new MemoryStream(System.Text.Encoding.Default.GetBytes(cipherText)))
+            using (var msDecrypt = new MemoryStream(Convert.FromBase64String(cipherText)))
             {
                 using (var csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read))
                 {

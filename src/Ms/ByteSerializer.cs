@@ -214,7 +214,7 @@ public static class ByteSerializer
             return mac.Split('-').Select(n => Convert.ToByte(n, 16)).ToArray();
         }
 
-        throw new ArgumentException($"IP({mac})格式不正确");
+        throw new ArgumentException($"MAC({mac})格式不正确");
     }
 
     #endregion

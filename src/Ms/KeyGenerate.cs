@@ -50,16 +50,16 @@ public class KeyGenerate
         // The 15-digit timestamp uses local time. The counter wraps from 99999 back to 0, so IDs
         // repeat after 100000 calls within one millisecond.
         var time = DateTime.Now.ToString("yyMMddHHmmssfff");
+        int key;
         lock (Locker)
         {
             _key++;
             if (_key > 99999)
                 _key = 0;
+            key = _key;
         }
 
-        // _key is read after the lock is released, so another thread may have changed it in
-        // between.
-        return time + _key.ToString().PadLeft(5, '0');
+        return time + key.ToString().PadLeft(5, '0');
     }
 
     /// <summary>

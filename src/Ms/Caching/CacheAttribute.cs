@@ -36,7 +36,7 @@ namespace Ms.Caching
         /// <summary>
         /// 是否只按前缀清除缓存
         /// </summary>
-        public bool ClearByPrefix { get; }
+        public bool ClearByPrefix { get; set; }
 
         /// <summary>
         /// 缓存拦截器

@@ -1,0 +1,2 @@
+// LogManager, CacheManager and the console are process-wide, so the tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
