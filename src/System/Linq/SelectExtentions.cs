@@ -56,9 +56,9 @@ public static class SelectExtentions
         {
             propertyParameter = parameter;
         }
-        // The cache is keyed on the Func type of the effective source and result types, so each
-        // pair builds its projection only once.
-        var key = typeof(Func<,>).MakeGenericType(sourceType, resultType);
+        // The cache is keyed on the lambda's parameter type with the effective source and result
+        // types, so each triple builds its projection only once.
+        var key = typeof(Func<,,>).MakeGenericType(typeof(TSource), sourceType, resultType);
         return (Expression<Func<TSource, TResult>>)_cache.GetOrAddForSafe(key, _ =>
         {
             var bindingExpression = GetExpression(propertyParameter, sourceType, resultType);
