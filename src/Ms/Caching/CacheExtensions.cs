@@ -49,7 +49,7 @@ namespace Ms.Caching
 
         /// <summary>
         /// Same read-through rule as the object overload. For a value type T, default is never
-        /// null, so a stored default still counts as a hit.
+        /// null, so the key's presence decides: a stored default still counts as a hit.
         /// </summary>
         public static T Get<T>(this ICache cache, string key, Func<T> func,
             DateTime absoluteExpiration)
@@ -59,7 +59,7 @@ namespace Ms.Caching
                 return default;
             }
             T value = cache.Get<T>(key);
-            if (value != null)
+            if (value != null && cache.ContainsKey(key))
             {
                 return value;
             }
@@ -79,7 +79,7 @@ namespace Ms.Caching
                 return default;
             }
             T value = cache.Get<T>(key);
-            if (value != null)
+            if (value != null && cache.ContainsKey(key))
             {
                 return value;
             }
