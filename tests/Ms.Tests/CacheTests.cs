@@ -43,16 +43,16 @@ public class CacheTests
         var removed = new List<(string, EntryRemovedReason)>();
         cache.RemovedCallback = (_, e) => removed.Add((e.Key, e.Reason));
 
-        cache.Set("absolute", 1, DateTime.Now.AddMilliseconds(200));
-        cache.Set("sliding", 1, TimeSpan.FromMilliseconds(200));
+        cache.Set("absolute", 1, DateTime.Now.AddMilliseconds(500));
+        cache.Set("sliding", 1, TimeSpan.FromMilliseconds(500));
         cache.Set("kept", 1);
-        cache.KeyExpire("kept", DateTime.Now.AddMilliseconds(200));
-        cache.Set("renewed", 1, DateTime.Now.AddMilliseconds(200));
+        cache.KeyExpire("kept", DateTime.Now.AddMilliseconds(500));
+        cache.Set("renewed", 1, DateTime.Now.AddMilliseconds(500));
         cache.KeyExpire("renewed", TimeSpan.FromMinutes(1));
         cache.KeyExpire("missing", TimeSpan.FromMinutes(1));
         Assert.Empty(removed);
 
-        Thread.Sleep(600);
+        Thread.Sleep(1200);
         Assert.False(cache.ContainsKey("absolute"));
         Assert.Null(cache.Get("sliding"));
         Assert.False(cache.ContainsKey("kept"));

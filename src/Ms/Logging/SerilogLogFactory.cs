@@ -167,7 +167,8 @@ namespace Ms.Logging
                             var rollingStyle = rollingStyleNode?.Attributes?["value"]?.Value;
                             var maxSizeRollBackupsNode = appender.SelectSingleNode("maxSizeRollBackups");
                             var maxSizeRollBackups = maxSizeRollBackupsNode?.Attributes?["value"]?.Value;
-                            // Serilog keeps at least one file, so a missing or non-positive count takes the default of 31.
+                            // Serilog keeps at least one file, so a missing or non-positive count
+                            // takes the default of 31.
                             int retainedFileCountLimit = int.TryParse(maxSizeRollBackups, out int backups) && backups > 0 ? backups : 31;
                             var maximumFileSizeNode = appender.SelectSingleNode("maximumFileSize");
                             var maximumFileSize = maximumFileSizeNode?.Attributes?["value"]?.Value ?? "1MB";
