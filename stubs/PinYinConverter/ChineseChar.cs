@@ -15,11 +15,12 @@ public class ChineseChar
 
     public ChineseChar(char ch)
     {
-        if (!IsValidChar(ch))
+        var latin = ToLatin(ch);
+        if (!IsReading(ch, latin))
         {
             throw new ArgumentOutOfRangeException(nameof(ch));
         }
-        Pinyins = new ReadOnlyCollection<string>([ToLatin(ch).ToUpperInvariant()]);
+        Pinyins = new ReadOnlyCollection<string>([latin.ToUpperInvariant()]);
     }
 
     /// <summary>
@@ -30,9 +31,10 @@ public class ChineseChar
     /// <summary>
     /// True for a character that becomes Latin letters.
     /// </summary>
-    public static bool IsValidChar(char ch)
+    public static bool IsValidChar(char ch) => IsReading(ch, ToLatin(ch));
+
+    private static bool IsReading(char ch, string latin)
     {
-        var latin = ToLatin(ch);
         return latin.Length > 0 && latin != ch.ToString() && latin.All(char.IsAsciiLetter);
     }
 
