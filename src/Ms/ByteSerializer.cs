@@ -1043,13 +1043,12 @@ public static class ByteSerializer
     {
         long timestamp = ReadNumber(data, ref index, length, true);
 
-        //时区
         var startTime = new DateTime(1970, 1, 1);
-        startTime = TimeZoneInfo.ConvertTimeFromUtc(startTime, TimeZoneInfo.Local);
         //长整型类型是为总秒数
         var ticks = timestamp * 10000000;
         var toNow = new TimeSpan(ticks);
-        return startTime.Add(toNow);
+        //时区
+        return TimeZoneInfo.ConvertTimeFromUtc(startTime.Add(toNow), TimeZoneInfo.Local);
     }
 
     /// <summary>

@@ -113,7 +113,7 @@ public static class VerifyCodeHelper
             }
 
             //画边框
-            if (border) canvas.DrawRect(0, 0, image.Width - 1, image.Height - 1, new SKPaint { Color = LineColor });
+            if (border) canvas.DrawRect(0, 0, image.Width - 1, image.Height - 1, new SKPaint { Color = LineColor, Style = SKPaintStyle.Stroke });
             return image;
         }
     }

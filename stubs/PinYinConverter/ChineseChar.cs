@@ -1,6 +1,6 @@
 // Stand-in: the Chinese character class that PinYinConverter.cs uses is served by no package, so this
 // small replacement holds only the members that file calls, and hands the reading itself to ICU's
-// "Han-Latin; Latin-ASCII" transliterator.
+// "Han-Latin" and "Latin-ASCII" transliterators.
 using System.Collections.ObjectModel;
 using ICU4N.Text;
 
@@ -11,7 +11,8 @@ namespace Microsoft.International.Converters.PinYinConverter;
 /// </summary>
 public class ChineseChar
 {
-    private static readonly Transliterator HanToAscii = Transliterator.GetInstance("Han-Latin; Latin-ASCII");
+    private static readonly Transliterator HanToLatin = Transliterator.GetInstance("Han-Latin");
+    private static readonly Transliterator LatinToAscii = Transliterator.GetInstance("Latin-ASCII");
 
     public ChineseChar(char ch)
     {
@@ -29,7 +30,7 @@ public class ChineseChar
     public ReadOnlyCollection<string> Pinyins { get; }
 
     /// <summary>
-    /// True for a character that becomes Latin letters.
+    /// True for a Chinese character: one that the Han-Latin step changes into Latin letters.
     /// </summary>
     public static bool IsValidChar(char ch) => IsReading(ch, ToLatin(ch));
 
@@ -40,9 +41,11 @@ public class ChineseChar
 
     private static string ToLatin(char ch)
     {
-        lock (HanToAscii)
+        lock (HanToLatin)
         {
-            return HanToAscii.Transliterate(ch.ToString()).Trim();
+            // A character that Han-Latin leaves as it is (é, Ａ) is not Chinese and stays whole.
+            var latin = HanToLatin.Transliterate(ch.ToString());
+            return latin == ch.ToString() ? latin : LatinToAscii.Transliterate(latin).Trim();
         }
     }
 }

@@ -134,12 +134,27 @@ public class ByteTests
     [Fact]
     public void Dates_ReadFromTimestampAndBcd()
     {
-        var data = ByteSerializer.ToBytes(1700000000);
-        var index = 0;
-        Assert.Equal(DateTimeOffset.FromUnixTimeSeconds(1700000000).LocalDateTime,
-            ByteSerializer.ReadDateTimeByTimestamp(data, ref index, 4));
+        // A zone with daylight saving: a summer timestamp must take summer's offset, not 1970's.
+        var zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "America/New_York");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            foreach (var timestamp in new[] { 1700000000, 1690000000 })
+            {
+                var data = ByteSerializer.ToBytes(timestamp);
+                var start = 0;
+                Assert.Equal(DateTimeOffset.FromUnixTimeSeconds(timestamp).LocalDateTime,
+                    ByteSerializer.ReadDateTimeByTimestamp(data, ref start, 4));
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
 
-        index = 0;
+        var index = 0;
         var bcd = new byte[] { 0x20, 0x24, 0x12, 0x31, 0x23, 0x59, 0x58 };
         Assert.Equal(new DateTime(2024, 12, 31, 23, 59, 58), ByteSerializer.ReadDateTimeByBcd(bcd, ref index));
         Assert.Equal(7, index);

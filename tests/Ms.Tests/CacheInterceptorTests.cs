@@ -63,6 +63,16 @@ public class CacheInterceptorTests
         public virtual void ClearUsers() => Calls++;
 
         public virtual int Plain() => ++Calls;
+
+        [Cache("c4", Key = "fails")]
+        public virtual string Fails() => throw new InvalidOperationException("fails");
+
+        [Cache("c4", Key = "fails later")]
+        public virtual async Task<int> FailsLater()
+        {
+            await Task.Yield();
+            throw new InvalidOperationException("fails later");
+        }
     }
 
     private readonly ICache _cacher = CacheManager.GetCacher("c4");
@@ -143,5 +153,21 @@ public class CacheInterceptorTests
         _service.ClearUsers();
         Assert.Equal(new[] { "users" }, _cacher.GetAllKey());
         Assert.Equal(3, _service.Calls);
+    }
+
+    [Fact]
+    public async Task AThrowReachesTheCaller()
+    {
+        // Called on the thread pool as an application would, with no test synchronization context
+        // to catch what escapes.
+        await Task.Run(async () =>
+        {
+            Assert.Equal("fails", Assert.Throws<InvalidOperationException>(() => _service.Fails()).Message);
+            var error = await Assert.ThrowsAsync<InvalidOperationException>(() => _service.FailsLater());
+            Assert.Equal("fails later", error.Message);
+        });
+        // A throw left unobserved on the thread pool would end the process by now.
+        await Task.Delay(100);
+        Assert.Empty(_cacher.GetAllKey());
     }
 }

@@ -27,6 +27,17 @@ public class ImageTests
     }
 
     [Fact]
+    public void VerifyCode_BorderIsAnOutline()
+    {
+        using var image = VerifyCodeHelper.GetImage("AB12", 160, 48, border: true);
+        var edges = Enumerable.Range(0, 160).SelectMany(x => new[] { image.GetPixel(x, 0), image.GetPixel(x, 47) })
+            .Concat(Enumerable.Range(0, 48).SelectMany(y => new[] { image.GetPixel(0, y), image.GetPixel(159, y) }));
+        Assert.All(edges, p => Assert.Equal(VerifyCodeHelper.LineColor, p));
+        var textPixels = image.Pixels.Count(p => p == VerifyCodeHelper.GradientColor1);
+        Assert.True(textPixels > 30, $"{textPixels} text pixels");
+    }
+
+    [Fact]
     public void Thumb_WritesAResizedImageFile()
     {
         var folder = Directory.CreateTempSubdirectory().FullName;

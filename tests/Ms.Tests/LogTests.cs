@@ -183,6 +183,27 @@ public class LogTests
     }
 
     [Fact]
+    public void Serilog_LoggersShareTheirLogFiles()
+    {
+        var byName = new SerilogLogFactory("l3-shared");
+        var byConfig = new SerilogLogFactory("l3-shared-config", Path.Combine(AppContext.BaseDirectory, "log4net.config"));
+        var loggers = new[] { byName.Log, byConfig.Log, byName.GetLog("l3-shared-named") };
+        var marker = Guid.NewGuid().ToString("N");
+        for (var i = 0; i < 50; i++)
+        {
+            for (var j = 0; j < loggers.Length; j++)
+            {
+                loggers[j].Info($"{marker} {j} {i}");
+            }
+        }
+
+        var lines = Directory.GetFiles("logs", "log*.log").SelectMany(f => ReadShared(f).Split('\n'))
+            .Where(l => l.Contains(marker)).ToArray();
+        Assert.Equal(150, lines.Length);
+        Assert.All(lines, l => Assert.Matches($@"^\d{{4}}-\d\d-\d\d [\d:.]+ [+-][\d:]+ \[INF\] {marker} \d \d+$", l));
+    }
+
+    [Fact]
     public void LogManager_IsResolvedFromServices()
     {
         var services = new ServiceCollection();

@@ -11,7 +11,14 @@ public class QueryTests
     {
         public int Id { get; set; }
         public string Name { get; set; } = "";
+        public int Age { get; set; }
         public User? Parent { get; set; }
+    }
+
+    public class UserDto
+    {
+        public string Name { get; set; } = "";
+        public UserDto? Parent { get; set; }
     }
 
     public class Ordered : IOrder
@@ -124,17 +131,22 @@ public class QueryTests
         public string? Boss { get; set; }
         public DeptDto? Dept { get; set; }
         public string? Secret { get; set; }
+        [Mapped("CreateUser.Age")]
+        public int? AuthorAge { get; set; }
+        public int? CreateUserAge { get; set; }
     }
 
     private static readonly Order[] Orders =
     {
-        new Order { Id = 7, Count = 3, CreateUser = new User { Name = "u", Parent = new User { Name = "p" } }, Dept = new Dept { Title = "d" }, Secret = "s" }
+        new Order { Id = 7, Count = 3, CreateUser = new User { Name = "u", Age = 30, Parent = new User { Name = "p" } }, Dept = new Dept { Title = "d" }, Secret = "s" }
     };
 
     private static void AssertMapped(OrderView dto)
     {
         Assert.Equal((7, 3, "u", "p", "d"), (dto.Id, dto.Count, dto.CreateUserName, dto.Boss, dto.Dept!.Title));
         Assert.Null(dto.Secret);
+        // Nullable targets filled from a [Mapped] path and from a combined name.
+        Assert.Equal((30, 30), (dto.AuthorAge, dto.CreateUserAge));
     }
 
     [Fact]
@@ -144,5 +156,13 @@ public class QueryTests
         AssertMapped(Orders.AsQueryable().Select<Order, OrderView>().Single());
         AssertMapped(new List<Order>(Orders).Select<OrderView>().Single());
         AssertMapped(((IQueryable<object>)Orders.AsQueryable()).Select<OrderView>().Single());
+    }
+
+    [Fact]
+    public void Select_SkipsAPropertyOfTheResultsOwnType()
+    {
+        var dtos = Users().Select<User, UserDto>().ToArray();
+        Assert.Equal(new[] { "b", "a", "b" }, dtos.Select(d => d.Name));
+        Assert.All(dtos, d => Assert.Null(d.Parent));
     }
 }

@@ -108,6 +108,8 @@ public class UtilityTests
     public void PinYin_GivesInitialsAndKeepsOtherText()
     {
         Assert.Equal("ZGR abc1", PinYinConverter.ConvertToFirstPinYin("中国人 abc1"));
+        // Accented and full-width letters are not Chinese, so they stay as they are.
+        Assert.Equal("café ＡＢ ZW", PinYinConverter.ConvertToFirstPinYin("café ＡＢ 中文"));
         Assert.Equal("", PinYinConverter.ConvertToFirstPinYin(null));
         Assert.True(PinYinConverter.IsValidChar('汉'));
         Assert.False(PinYinConverter.IsValidChar('a'));

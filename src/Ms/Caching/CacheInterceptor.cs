@@ -27,7 +27,11 @@ namespace Ms.Caching
             MethodInfo method = invocation.MethodInvocationTarget ?? invocation.Method;
             if (method.HasAttribute<CacheAttribute>(true))
             {
-                InterceptCache(invocation, method);
+                var task = InterceptCache(invocation, method);
+                if (task.IsFaulted && !(invocation.ReturnValue is Task))
+                {
+                    task.GetAwaiter().GetResult();
+                }
             }
             else
             {
@@ -38,10 +42,11 @@ namespace Ms.Caching
         #region 缓存拦截器
 
         /// <summary>
-        /// This is async void, so Intercept returns at the first await. Any ReturnValue set after
-        /// that point is no longer seen by the caller.
+        /// Intercept returns at the first await, so any ReturnValue set after that point is no
+        /// longer seen by the caller. A throw before it is rethrown by Intercept unless the method
+        /// returned a task, whose fault reaches the caller through that task.
         /// </summary>
-        private async void InterceptCache(IInvocation invocation, MethodInfo method)
+        private async Task InterceptCache(IInvocation invocation, MethodInfo method)
         {
             //获取特性上的实例
             var attr = method.GetAttribute<CacheAttribute>(true);

@@ -18,6 +18,7 @@ namespace Ms.Logging
                 .WriteTo.Console(outputTemplate: "[{Timestamp:HH:mm:ss} {Level:u3}] {Message:lj}{NewLine}{Exception}")
                 .WriteTo.File(
                     path: "logs/log.log",
+                    shared: true,
                     outputTemplate: "{Timestamp:yyyy-MM-dd HH:mm:ss.fff zzz} [{Level:u3}] {Message:lj}{NewLine}{Exception}",
                     rollingInterval: RollingInterval.Day,
                     fileSizeLimitBytes: 1024 * 1024 * 1024,
@@ -79,6 +80,7 @@ namespace Ms.Logging
                     .WriteTo.Console(outputTemplate: "[{Timestamp:HH:mm:ss} {Level:u3}] {Message:lj}{NewLine}{Exception}")
                     .WriteTo.File(
                         path: "logs/log.log",
+                        shared: true,
                         outputTemplate: "{Timestamp:yyyy-MM-dd HH:mm:ss.fff zzz} [{Level:u3}] {Message:lj}{NewLine}{Exception}",
                         rollingInterval: RollingInterval.Day,
                         fileSizeLimitBytes: 1024 * 1024 * 1024,
@@ -99,6 +101,7 @@ namespace Ms.Logging
                     .WriteTo.Console(outputTemplate: "[{Timestamp:HH:mm:ss} {Level:u3}] {Message:lj}{NewLine}{Exception}")
                     .WriteTo.File(
                         path: "logs/log.log",
+                        shared: true,
                         outputTemplate: "{Timestamp:yyyy-MM-dd HH:mm:ss.fff zzz} [{Level:u3}] {Message:lj}{NewLine}{Exception}",
                         rollingInterval: RollingInterval.Day,
                         fileSizeLimitBytes: 1024 * 1024 * 1024,
@@ -183,6 +186,7 @@ namespace Ms.Logging
                                 case "DEBUG":
                                     loggerConfig.WriteTo.File(
                                         path: filePath,
+                                        shared: true,
                                         restrictedToMinimumLevel: Serilog.Events.LogEventLevel.Debug,
                                         outputTemplate: "{Timestamp:yyyy-MM-dd HH:mm:ss.fff zzz} [{Level:u3}] {Message:lj}{NewLine}{Exception}",
                                         fileSizeLimitBytes: ParseFileSize(maximumFileSize),
@@ -195,6 +199,7 @@ namespace Ms.Logging
                                 case "INFO":
                                     loggerConfig.WriteTo.File(
                                         path: filePath,
+                                        shared: true,
                                         restrictedToMinimumLevel: Serilog.Events.LogEventLevel.Information,
                                         outputTemplate: "{Timestamp:yyyy-MM-dd HH:mm:ss.fff zzz} [{Level:u3}] {Message:lj}{NewLine}{Exception}",
                                         fileSizeLimitBytes: ParseFileSize(maximumFileSize),
@@ -207,6 +212,7 @@ namespace Ms.Logging
                                 case "WARN":
                                     loggerConfig.WriteTo.File(
                                         path: filePath,
+                                        shared: true,
                                         restrictedToMinimumLevel: Serilog.Events.LogEventLevel.Warning,
                                         outputTemplate: "{Timestamp:yyyy-MM-dd HH:mm:ss.fff zzz} [{Level:u3}] {Message:lj}{NewLine}{Exception}",
                                         fileSizeLimitBytes: ParseFileSize(maximumFileSize),
@@ -219,6 +225,7 @@ namespace Ms.Logging
                                 case "ERROR":
                                     loggerConfig.WriteTo.File(
                                         path: filePath,
+                                        shared: true,
                                         restrictedToMinimumLevel: Serilog.Events.LogEventLevel.Error,
                                         outputTemplate: "{Timestamp:yyyy-MM-dd HH:mm:ss.fff zzz} [{Level:u3}] {Message:lj}{NewLine}{Exception}",
                                         fileSizeLimitBytes: ParseFileSize(maximumFileSize),
@@ -231,6 +238,7 @@ namespace Ms.Logging
                                 case "FATAL":
                                     loggerConfig.WriteTo.File(
                                         path: filePath,
+                                        shared: true,
                                         restrictedToMinimumLevel: Serilog.Events.LogEventLevel.Fatal,
                                         outputTemplate: "{Timestamp:yyyy-MM-dd HH:mm:ss.fff zzz} [{Level:u3}] {Message:lj}{NewLine}{Exception}",
                                         fileSizeLimitBytes: ParseFileSize(maximumFileSize),
@@ -244,6 +252,7 @@ namespace Ms.Logging
                                     // 如果没有过滤器，记录所有级别的日志
                                     loggerConfig.WriteTo.File(
                                         path: filePath,
+                                        shared: true,
                                         outputTemplate: "{Timestamp:yyyy-MM-dd HH:mm:ss.fff zzz} [{Level:u3}] {Message:lj}{NewLine}{Exception}",
                                         fileSizeLimitBytes: ParseFileSize(maximumFileSize),
                                         retainedFileCountLimit: retainedFileCountLimit,
@@ -286,6 +295,7 @@ namespace Ms.Logging
                     .WriteTo.Console(outputTemplate: "[{Timestamp:HH:mm:ss} {Level:u3}] {Message:lj}{NewLine}{Exception}")
                     .WriteTo.File(
                         path: "logs/log.log",
+                        shared: true,
                         outputTemplate: "{Timestamp:yyyy-MM-dd HH:mm:ss.fff zzz} [{Level:u3}] {Message:lj}{NewLine}{Exception}",
                         rollingInterval: RollingInterval.Day,
                         fileSizeLimitBytes: 1024 * 1024 * 1024,

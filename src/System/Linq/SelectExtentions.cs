@@ -83,7 +83,7 @@ public static class SelectExtentions
                 var expression = GetSelectExpression(parameter, sourceType, mappedAttr);
                 if (expression != null)
                 {
-                    memBindlist.Add(Expression.Bind(resultItem, expression));
+                    memBindlist.Add(Expression.Bind(resultItem, ToNullable(expression, resultItem.PropertyType)));
                 }
                 continue;
             }
@@ -105,7 +105,7 @@ public static class SelectExtentions
                 var combinationExpression = GetCombinationExpression(parameter, sourceType, resultItem);
                 if (combinationExpression != null)
                 {
-                    memBindlist.Add(Expression.Bind(resultItem, combinationExpression));
+                    memBindlist.Add(Expression.Bind(resultItem, ToNullable(combinationExpression, resultItem.PropertyType)));
                 }
                 continue;
             }
@@ -116,12 +116,13 @@ public static class SelectExtentions
                 Expression propertyExpress = Expression.Property(parameter, sourceItem);
                 // A reference-typed source property whose type differs from the target's is only
                 // recursed into when both are non-array, non-generic classes; otherwise it is
-                // skipped entirely. The resultType check prevents endless recursion when a type
-                // refers to itself.
-                if (!sourceItem.PropertyType.IsValueType && sourceItem.PropertyType != resultItem.PropertyType && resultItem.PropertyType != resultType)
+                // skipped entirely. The resultType check skips a target of the result's own type,
+                // which prevents endless recursion when a type refers to itself.
+                if (!sourceItem.PropertyType.IsValueType && sourceItem.PropertyType != resultItem.PropertyType)
                 {
                     //处理复杂类型,复杂类型有可能嵌套,这里需要递归,数组和泛型除外
-                    if (sourceItem.PropertyType.IsClass
+                    if (resultItem.PropertyType != resultType
+                        && sourceItem.PropertyType.IsClass
                         && resultItem.PropertyType.IsClass
                         && !sourceItem.PropertyType.IsArray
                         && !resultItem.PropertyType.IsArray
@@ -136,17 +137,20 @@ public static class SelectExtentions
                 else
                 {
                     //类型相同,直接赋值
-                    if (resultItem.PropertyType != sourceItem.PropertyType && Nullable.GetUnderlyingType(resultItem.PropertyType) != null)
-                    {
-                        //如果，目标为可空类型，则将值转换为目标类型
-                        propertyExpress = Expression.Convert(propertyExpress, resultItem.PropertyType);
-                    }
-                    memBindlist.Add(Expression.Bind(resultItem, propertyExpress));
+                    memBindlist.Add(Expression.Bind(resultItem, ToNullable(propertyExpress, resultItem.PropertyType)));
                 }
             }
         }
 
         return Expression.MemberInit(Expression.New(resultType), memBindlist);
+    }
+
+    static Expression ToNullable(Expression expression, Type resultType)
+    {
+        //如果，目标为可空类型，则将值转换为目标类型
+        return expression.Type != resultType && Nullable.GetUnderlyingType(resultType) != null
+            ? Expression.Convert(expression, resultType)
+            : expression;
     }
 
     static Expression? GetSelectExpression(Expression sourceProperty, Type sourceType, MappedAttribute mappedAttr)
