@@ -58,8 +58,8 @@ public static class VerifyCodeHelper
     public static SKBitmap GetImage(string code, int width = 100, int height = 32, int fontSize = 24,
         bool border = false)
     {
-        // The caller owns the returned bitmap and must dispose it. Only the canvas is disposed
-        // here.
+        // The caller owns the returned bitmap and must dispose it. The canvas and paints are
+        // disposed here.
         var image = new SKBitmap(width, height);
 
         using (var canvas = new SKCanvas(image))
@@ -77,21 +77,19 @@ public static class VerifyCodeHelper
                 var x2 = rand.Next(image.Width);
                 var y1 = rand.Next(image.Height);
                 var y2 = rand.Next(image.Height);
-                // A new SKPaint is created for each line and is never disposed.
-                canvas.DrawLine(x1, y1, x2, y2, new SKPaint { Color = LineColor });
+                using var linePaint = new SKPaint { Color = LineColor };
+                canvas.DrawLine(x1, y1, x2, y2, linePaint);
             }
 
             //绘制验证码
             var familyName = string.IsNullOrEmpty(FamilyName) ? "Arial" : FamilyName;
             // Only GradientColor1 is applied as a solid color; GradientColor2 is not used in this
             // method.
-            var paint = new SKPaint(new SKFont
-            {
-                Size = fontSize,
-                Typeface = SKTypeface.FromFamilyName(familyName, SKFontStyleWeight.Bold,
-                    SKFontStyleWidth.UltraExpanded,
-                    SKFontStyleSlant.Italic)
-            });
+            using var typeface = SKTypeface.FromFamilyName(familyName, SKFontStyleWeight.Bold,
+                SKFontStyleWidth.UltraExpanded,
+                SKFontStyleSlant.Italic);
+            using var font = new SKFont { Size = fontSize, Typeface = typeface };
+            using var paint = new SKPaint(font);
             paint.Color = GradientColor1;
             var bounds = new SKRect();
             // The measured bounds are used for centering. Subtracting bounds.Top moves the
@@ -113,7 +111,8 @@ public static class VerifyCodeHelper
             }
 
             //画边框
-            if (border) canvas.DrawRect(0, 0, image.Width - 1, image.Height - 1, new SKPaint { Color = LineColor, Style = SKPaintStyle.Stroke });
+            using var borderPaint = new SKPaint { Color = LineColor, Style = SKPaintStyle.Stroke };
+            if (border) canvas.DrawRect(0, 0, image.Width - 1, image.Height - 1, borderPaint);
             return image;
         }
     }

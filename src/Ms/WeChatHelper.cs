@@ -21,7 +21,7 @@ public class WeChatHelper
 
     public static string SHA1_Hash(string str_sha1_in)
     {
-        var sha1 = SHA1.Create();
+        using var sha1 = SHA1.Create();
         var bytes_sha1_in = Encoding.Default.GetBytes(str_sha1_in);
         var bytes_sha1_out = sha1.ComputeHash(bytes_sha1_in);
         // Returns 40 uppercase hex characters with the dashes removed.

@@ -55,6 +55,8 @@ public class ImageTests
             using var codec = SKCodec.Create(thumb);
             Assert.Equal(SKEncodedImageFormat.Jpeg, codec.EncodedFormat);
             Assert.Equal(new SKSizeI(50, 25), codec.Info.Size);
+            // A format that Skia cannot write throws rather than leaving an empty file.
+            Assert.Throws<NotSupportedException>(() => ThumbHelper.ThumbImg(source, Path.Combine(folder, "thumb.bmp"), 50, 50));
         }
         finally
         {

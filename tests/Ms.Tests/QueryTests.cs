@@ -155,6 +155,7 @@ public class QueryTests
         AssertMapped(Orders.Select<Order, OrderView>().Single());
         AssertMapped(Orders.AsQueryable().Select<Order, OrderView>().Single());
         AssertMapped(new List<Order>(Orders).Select<OrderView>().Single());
+        AssertMapped(Orders.Select<OrderView>().Single());
         AssertMapped(((IQueryable<object>)Orders.AsQueryable()).Select<OrderView>().Single());
     }
 

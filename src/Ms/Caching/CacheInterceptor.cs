@@ -76,10 +76,10 @@ namespace Ms.Caching
                     //判断是否是Task<>类型
                     var genericType = method.ReturnType;
                     var typeIsTask = false;
-                    if (typeof(Task).IsAssignableFrom(genericType))
+                    if (typeof(Task).IsAssignableFrom(genericType) && genericType.IsGenericType)
                     {
-                        // This assumes Task<T>. A method returning a plain Task has no type
-                        // argument, so indexing [0] throws.
+                        // Only Task<T> is unwrapped. A plain Task has no result to serve, so the
+                        // stored value fails to convert and the method runs.
                         genericType = genericType.GenericTypeArguments[0];
                         typeIsTask = true;
                     }

@@ -27,7 +27,10 @@ namespace Ms.Common
                         using (var stream = new SKFileWStream(newFileName))
                         {
                             var fileInfo = Path.GetExtension(newFileName);
-                            newImage.Encode(stream, GetImageFormat(fileInfo), 100);
+                            if (!newImage.Encode(stream, GetImageFormat(fileInfo), 100))
+                            {
+                                throw new NotSupportedException(fileInfo);
+                            }
                         }
                     }
                     finally
@@ -51,6 +54,7 @@ namespace Ms.Common
             {
                 ext = "png";
             }
+            ext = ext.ToLowerInvariant();
             if (ext.Contains("jpeg")) { return SKEncodedImageFormat.Jpeg; }
             if (ext.Contains("jpg")) { return SKEncodedImageFormat.Jpeg; }
             if (ext.Contains("jpe")) { return SKEncodedImageFormat.Jpeg; }

@@ -71,7 +71,11 @@ namespace Ms.Common
                     await Task.Delay(millisecond, result.Token).ConfigureAwait(false);
                     action();
                 }
-                catch { }
+                catch (OperationCanceledException) { }
+                catch (Exception e)
+                {
+                    LogManager.Log.Exception(e, "");
+                }
             }, result.Token);
             return result;
         }

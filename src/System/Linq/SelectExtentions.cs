@@ -19,9 +19,9 @@ public static class SelectExtentions
 
     public static IEnumerable<TResult> Select<TResult>(this IEnumerable<object> query)
     {
-        // This takes the runtime element type from the sequence's first generic argument, so it
-        // relies on the concrete collection type being generic over the real element type.
-        var otype = query.GetType().GetGenericArguments()[0];
+        // This takes the runtime element type from an array's element type, or else from the
+        // sequence's first generic argument, so a collection must be generic over the real type.
+        var otype = query.GetType().GetElementType() ?? query.GetType().GetGenericArguments()[0];
         var selector = GetLamda<object, TResult>(otype);
         return query.Select(selector.Compile());
     }
