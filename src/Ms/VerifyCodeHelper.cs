@@ -71,13 +71,13 @@ public static class VerifyCodeHelper
             //创建随机生成器
             var rand = new Random();
             //画噪线 25条噪线
+            using var linePaint = new SKPaint { Color = LineColor };
             for (var i = 0; i < 25; i++)
             {
                 var x1 = rand.Next(image.Width);
                 var x2 = rand.Next(image.Width);
                 var y1 = rand.Next(image.Height);
                 var y2 = rand.Next(image.Height);
-                using var linePaint = new SKPaint { Color = LineColor };
                 canvas.DrawLine(x1, y1, x2, y2, linePaint);
             }
 
