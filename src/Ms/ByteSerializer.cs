@@ -28,11 +28,11 @@ public static class ByteSerializer
             return buffer;
         }
 
-        var unnecessaryBuffer = new byte[fixLen];
+        var fixBuffer = new byte[fixLen];
         int realLen = buffer.Length < fixLen ? buffer.Length : fixLen;
 
-        Array.Copy(buffer, 0, unnecessaryBuffer, 0, realLen);
-        return unnecessaryBuffer;
+        Array.Copy(buffer, 0, fixBuffer, 0, realLen);
+        return fixBuffer;
     }
 
     /// <summary>

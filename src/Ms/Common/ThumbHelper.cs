@@ -26,10 +26,10 @@ namespace Ms.Common
                     {
                         using (var stream = new SKFileWStream(newFileName))
                         {
-                            var fileInfo = Path.GetExtension(newFileName);
-                            if (!newImage.Encode(stream, GetImageFormat(fileInfo), 100))
+                            var extension = Path.GetExtension(newFileName);
+                            if (!newImage.Encode(stream, GetImageFormat(extension), 100))
                             {
-                                throw new NotSupportedException(fileInfo);
+                                throw new NotSupportedException(extension);
                             }
                         }
                     }

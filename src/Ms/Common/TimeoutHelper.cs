@@ -28,9 +28,9 @@ namespace Ms.Common
                     _source.Cancel();
                 }
             }
-            catch (Exception eee)
+            catch (Exception e)
             {
-                LogManager.Log.Exception(eee, "");
+                LogManager.Log.Exception(e, "");
             }
 
         }

@@ -252,10 +252,10 @@ public static class IQueryableExtensions
         }
 
         var parameter = Expression.Parameter(type, "e");
-        var properyNames = keyName.Split('.');
+        var propertyNames = keyName.Split('.');
         Expression propertyAccess = parameter;
 
-        foreach (var name in properyNames)
+        foreach (var name in propertyNames)
         {
             // Each path segment is matched without regard to case against public instance
             // properties of the current level's type; for example, "parent.child.name" walks

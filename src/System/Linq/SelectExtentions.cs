@@ -161,9 +161,9 @@ public static class SelectExtentions
         // whole mapping yields null.
         if (mappedAttr.EntityNames != null)
         {
-            foreach (var name1 in mappedAttr.EntityNames)
+            foreach (var name in mappedAttr.EntityNames)
             {
-                var propertyInfo = sourcePropertyType.GetProperty(name1);
+                var propertyInfo = sourcePropertyType.GetProperty(name);
                 if (propertyInfo == null)
                 {
                     return null;
@@ -204,11 +204,11 @@ public static class SelectExtentions
                 if (sourceItem != null && sourceItem.CanRead && sourceItem.PropertyType.IsClass && !sourceItem.PropertyType.IsGenericType)
                 {
                     //取剩余部分,在sourceItem的类型里查找同名属性
-                    var portertyName1 = resultItem.Name.Substring(sourceItem.Name.Length);
-                    var propertyInfo2 = sourceItem.PropertyType.GetProperty(portertyName1);
-                    if (propertyInfo2 != null && propertyInfo2.CanRead)
+                    var propertyName = resultItem.Name.Substring(sourceItem.Name.Length);
+                    var propertyInfo = sourceItem.PropertyType.GetProperty(propertyName);
+                    if (propertyInfo != null && propertyInfo.CanRead)
                     {
-                        return Expression.Property(Expression.Property(sourceProperty, sourceItem), propertyInfo2);
+                        return Expression.Property(Expression.Property(sourceProperty, sourceItem), propertyInfo);
                     }
                 }
             }
