@@ -70,8 +70,7 @@ public class AesHelper : AsymmetricAlgorithm
         Byte[] toEncryptArray = new Byte[str.Length / 2];
         for (int i = 0; i < (str.Length / 2); i++)
         {
-            int m = (System.Convert.ToInt32(str.Substring(i * 2, 2), 16));
-            toEncryptArray[i] = (byte)m;
+            toEncryptArray[i] = (byte)Convert.ToInt32(str.Substring(i * 2, 2), 16);
         }
 
         byte[] keyBytes = HexStrToByte(key);

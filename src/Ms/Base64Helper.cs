@@ -16,7 +16,7 @@ public class Base64Helper
     public static string Base64Code(string Message)
     {
         byte[]? bytes = Encoding.Default.GetBytes(Message);
-        return Convert.ToBase64String(bytes); ;
+        return Convert.ToBase64String(bytes);
     }
 
     /// <summary>
@@ -27,7 +27,7 @@ public class Base64Helper
     public static string Base64Decode(string Message)
     {
         byte[]? outputb = Convert.FromBase64String(Message);
-        return Encoding.Default.GetString(outputb); ;
+        return Encoding.Default.GetString(outputb);
     }
 
 }

@@ -655,7 +655,7 @@ public static class ByteSerializer
 
         for (int i = 0; i < 4; i++)
         {
-            number = 100 * number + (uint)BcdToByte(data[index++]);
+            number = 100 * number + BcdToByte(data[index++]);
         }
 
         return number;
@@ -1045,7 +1045,7 @@ public static class ByteSerializer
 
         var startTime = new DateTime(1970, 1, 1);
         //长整型类型是为总秒数
-        var ticks = timestamp * 10000000;
+        var ticks = timestamp * TimeSpan.TicksPerSecond;
         var toNow = new TimeSpan(ticks);
         //时区
         return TimeZoneInfo.ConvertTimeFromUtc(startTime.Add(toNow), TimeZoneInfo.Local);

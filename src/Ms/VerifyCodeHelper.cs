@@ -46,9 +46,7 @@ public static class VerifyCodeHelper
         using var bitmap = GetImage(code, width, height, fontSize, border);
         // JPEG at quality 100; the "image/jpg" prefix below must match this encoding.
         using var data = bitmap.Encode(SKEncodedImageFormat.Jpeg, 100);
-        var bat = data.ToArray();
-        var strbtye = Convert.ToBase64String(bat);
-        return "data:image/jpg;base64," + strbtye;
+        return "data:image/jpg;base64," + Convert.ToBase64String(data.ToArray());
     }
 
     /// <summary>

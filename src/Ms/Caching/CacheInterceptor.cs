@@ -175,15 +175,15 @@ namespace Ms.Caching
                 // ICacheKey arguments take priority and can scope the key by login user. Other
                 // arguments are joined with ToString, so two different objects that print the same
                 // text share one entry.
-                var keys = ((object[])invocation.Arguments).OfType<ICacheKey>()
+                var keys = invocation.Arguments.OfType<ICacheKey>()
                     .Select(m => m.GetKey(_loginUser)).ToArray();
                 if (keys.Length > 0)
                 {
                     key = string.Join(":", keys);
                 }
-                else if (((object[])invocation.Arguments).Length > 0)
+                else if (invocation.Arguments.Length > 0)
                 {
-                    key = string.Join(":", ((object[])invocation.Arguments));
+                    key = string.Join(":", invocation.Arguments);
                 }
                 else
                 {

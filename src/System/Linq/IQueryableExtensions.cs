@@ -151,7 +151,7 @@ public static class IQueryableExtensions
     {
         if (pageSize < 1)
         {
-            throw new ArgumentOutOfRangeException("pageSize", @"pageSize必须大于0");
+            throw new ArgumentOutOfRangeException(nameof(pageSize), @"pageSize必须大于0");
         }
 
         // An index below 1 is clamped to the first page rather than rejected, while pageSize below
