@@ -2,7 +2,7 @@ namespace Ms.Logging {
     /// <summary>
     /// Log Manager
     /// </summary>
-    internal class InternalLogManager : Ms.Logging.ILogManager {
+    internal class InternalLogManager : ILogManager {
         /// <summary>
         /// Get <see cref="ILogFactory"/> instance.
         /// </summary>
