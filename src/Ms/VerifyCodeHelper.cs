@@ -109,8 +109,11 @@ public static class VerifyCodeHelper
             }
 
             //画边框
-            using var borderPaint = new SKPaint { Color = LineColor, Style = SKPaintStyle.Stroke };
-            if (border) canvas.DrawRect(0, 0, image.Width - 1, image.Height - 1, borderPaint);
+            if (border)
+            {
+                using var borderPaint = new SKPaint { Color = LineColor, Style = SKPaintStyle.Stroke };
+                canvas.DrawRect(0, 0, image.Width - 1, image.Height - 1, borderPaint);
+            }
             return image;
         }
     }
